@@ -27,7 +27,7 @@ namespace Updater
 
                 var all_filelist = online.GetFilesToUpdate(current).Result;
                 double new_version = 0;
-                var updates = online.CollapseVersions(current, all_filelist.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(v => v.Trim()), ref new_version);
+                var updates = online.CollapseVersions(current, all_filelist.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(v => v.Trim()), out new_version);
 
                 var folder = Path.Combine(rh_path, "downloads");
                 if (!Directory.Exists(folder))

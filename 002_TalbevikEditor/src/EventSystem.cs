@@ -279,6 +279,7 @@ namespace Talbevik_Editor
     /// </summary>
     public static class GlobalConfig {
         public const int ML_SIZE = 306502;
+        public const string UpdaterExe = "updater.exe";
         public static string DosBoxPath, TalbevikPath, DosBoxExe, DosBoxConf, RunPath, TriviaPackFile, MLOutFile, VersionFile;
         public static byte[] MLBytes;
 

@@ -207,7 +207,7 @@ namespace Talbevik_Editor
 						var ev = events.Get(middle);
 						// Reversed before stacking so Pop yields the flags in their original
 						// order, one per line.
-						toggles = new Stack<bool>(ev.ReplaceFormat.Reverse());
+						toggles = new Stack<bool>(Enumerable.Reverse(ev.ReplaceFormat));
 						state = TalbevikSystem.State.FoundEvent;
 						leftover = ev.Pop();
 						answers_displacement = 0;
