@@ -13,7 +13,11 @@ namespace Talbevik.Tests
 
         static string[] Lines(byte[] ml) => Encoding.ASCII.GetString(ml).Split(new[] { "\r\n" }, System.StringSplitOptions.None);
 
-        static string Middle(string line) => line.Substring(1, line.LastIndexOf('"') - 1);
+        static string Middle(string line)
+        {
+            TalbevikSystem.BreakQuotedLine(line, out _, out var middle, out _);
+            return middle;
+        }
 
         [Fact]
         public void InjectingThePackPutsAQuestionAndItsAnswerAtTheSetV20Slot()
