@@ -75,8 +75,13 @@ namespace Talbevik.Tests
         static T Field<T>(WndMain form, string name) =>
             (T)typeof(WndMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
-        static bool HoldsQuestionOf(string ml, string pack) =>
-            TriviaSet.Load(pack).Units.Any(u => ml.Contains("\"" + u.Question.Substring(0, 20)));
+        static void AssertTheScriptHoldsAQuestionOf(string pack)
+        {
+            var ml = File.ReadAllBytes(GlobalConfig.MLOutFile);
+            Assert.Equal(GlobalConfig.ML_SIZE, ml.Length);
+            var text = Encoding.ASCII.GetString(ml);
+            Assert.Contains(TriviaSet.Load(pack).Units, u => text.Contains("\"" + u.Question.Substring(0, 20)));
+        }
 
         /// <summary>
         /// Under Mono the DOSBox stand-in runs as mono-sgen, so it is found by the exe in its
@@ -119,9 +124,7 @@ namespace Talbevik.Tests
             form.Invoke((Action)form.Close);
             Assert.True(closed.Wait(30000));
 
-            var ml = File.ReadAllBytes(GlobalConfig.MLOutFile);
-            Assert.Equal(GlobalConfig.ML_SIZE, ml.Length);
-            Assert.True(HoldsQuestionOf(Encoding.ASCII.GetString(ml), GlobalConfig.TriviaPackFile));
+            AssertTheScriptHoldsAQuestionOf(GlobalConfig.TriviaPackFile);
         }
 
         [Fact]
@@ -151,9 +154,7 @@ namespace Talbevik.Tests
                 try {
                     Assert.Equal(new[] { "-noconsole", "-fullscreen", "-conf", GlobalConfig.DosBoxConf }, args);
                     Assert.False(OnUi(form, () => form.Visible));
-                    var ml = File.ReadAllBytes(GlobalConfig.MLOutFile);
-                    Assert.Equal(GlobalConfig.ML_SIZE, ml.Length);
-                    Assert.True(HoldsQuestionOf(Encoding.ASCII.GetString(ml), (string)picked.Tag));
+                    AssertTheScriptHoldsAQuestionOf((string)picked.Tag);
                 } finally {
                     Process.GetProcessById(pid).Kill();
                 }
