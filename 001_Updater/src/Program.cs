@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Diagnostics;
+using System.Globalization;
 using SharedLibs;
 using Updater.Properties;
 
@@ -20,7 +21,7 @@ namespace Updater
                 double current = 0;
                 if (args.Length == 1 && args[0].Equals("-incremental", StringComparison.OrdinalIgnoreCase) && File.Exists(versionPath))
                 {
-                    double.TryParse(File.ReadAllText(versionPath).Trim(), out current);
+                    double.TryParse(File.ReadAllText(versionPath).Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out current);
                 }
 
                 var online = new OnlineLib(Settings.Default.OnlineLocation);
@@ -52,7 +53,7 @@ namespace Updater
                             }
                             File.Move(f, targetPath);
                         }
-                        File.WriteAllText(versionPath, new_version.ToString());
+                        File.WriteAllText(versionPath, new_version.ToString(CultureInfo.InvariantCulture));
                         Console.WriteLine("\nUpdate complete\n");
 
                         Process.Start(Path.Combine(rh_path, "talbeviker.exe"));
@@ -63,7 +64,10 @@ namespace Updater
                     }
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                Console.WriteLine($"\nUpdate failed, please try again later.\n{e.GetBaseException().Message}\n");
+            }
         }
     }
 }

@@ -286,8 +286,7 @@ namespace Talbevik_Editor
         static GlobalConfig() {
             // Sets the process-wide protocols for every later web request made through
             // ServicePointManager.
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3 | System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 |
-             System.Net.SecurityProtocolType.Tls12;
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
 
             bool testMode = Properties.Settings.Default.TestMode;
             // Paths are anchored to the assembly's folder rather than the current directory, so

@@ -47,8 +47,11 @@ namespace Talbevik_Editor
 
                 proc.CloseMainWindow();
                 proc.WaitForExit(5000);
+                proc.Dispose();
 
+                // A silent run ends the loop, leaving its script in place.
                 if (max_volume > 0) continue;
+                break;
             }
         }
 

@@ -460,8 +460,10 @@ namespace Talbevik_Editor
 										byte[] extra_line = null;
 										// On an empty quoted line the deficit is filled by
 										// inserting quoted space lines of 4 to line_count bytes
-										// each, split so no 1 to 3 byte remainder is left.
-										while (answers_displacement != 0)
+										// each, split so no 1 to 3 byte remainder is left. A
+										// deficit of 1 to 3, too small for a quoted line, goes
+										// into this line as spaces.
+										while (answers_displacement < -3)
 										{
 
 											var abs_d = Math.Abs(answers_displacement);
@@ -482,7 +484,8 @@ namespace Talbevik_Editor
 											answers_displacement += extra_line.Length;
 										}
 
-										correct = middle;
+										correct = middle + new String(' ', -answers_displacement);
+										answers_displacement += TalbevikSystem.Calculate(middle, correct);
 									}
 
 

@@ -97,6 +97,7 @@ namespace Talbevik_Editor
 				)
 				{
 					set.Add(question, correct, wrongs[0], wrongs[1], wrongs[2]);
+					result = true;
 				}
 				else
 				{
@@ -139,6 +140,7 @@ namespace Talbevik_Editor
 				)
 				{
 					set.Add(question, correct, wrongs[0], wrongs[1], wrongs[2]);
+					result = true;
 				}
 				else
 				{

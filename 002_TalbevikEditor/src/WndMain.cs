@@ -144,7 +144,9 @@ namespace Talbevik_Editor
             }
 
             if (reload) {
-                MLMgr.MLFileConfigs.Clear();
+                lock (MLMgrLock) {
+                    MLMgr.MLFileConfigs.Clear();
+                }
             }
         }
 
@@ -215,7 +217,7 @@ namespace Talbevik_Editor
         /// </summary>
         private bool CheckUpdateAndQuit()
         {
-            double NewVersion = Double.Parse(File.ReadAllText(GlobalConfig.VersionFile));
+            double NewVersion = Double.Parse(File.ReadAllText(GlobalConfig.VersionFile), System.Globalization.CultureInfo.InvariantCulture);
             double OldVersion = Properties.Settings.Default.CurVersion;
 
             void ShowUpdatedMessage()
@@ -319,7 +321,8 @@ namespace Talbevik_Editor
         {
             // LaunchingTalbevik falls to the default branch: that run only queues the next config,
             // and the timer drives the state from there. PrepareToLaunch goes back to Idle before
-            // calling Launch, which sets its own state.
+            // calling Launch, which sets its own state; a failed run queued no config, so its error
+            // is shown instead.
             switch (State) {
             case LauncherState.Playing:
                 break;
@@ -335,7 +338,13 @@ namespace Talbevik_Editor
                 {
                     State = LauncherState.Idle;
                     this.Invoke((Action)(() => {
-                        Launch();
+                        if (e.Error == null) {
+                            Launch();
+                        } else {
+                            HideSplashScreen();
+                            MessageBox.Show(this, $"The trivia could not be prepared: {e.Error.Message}",
+                                MainCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
                     }));
                     break;
                 }

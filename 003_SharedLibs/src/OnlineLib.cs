@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
@@ -39,12 +40,12 @@ namespace SharedLibs
             {
                 string[] p = line.Split(new char[] { '|' });
                 Double lineVer;
-                if (p.Length == 3 && Double.TryParse(p[0], out lineVer) && lineVer > minVer)
+                if (p.Length == 3 && Double.TryParse(p[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out lineVer) && lineVer > minVer)
                 {
                     foreach (string filename in p[1].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         var fname = filename.Trim().ToLowerInvariant();
-                        string fullpathOnline = TalbevikUri + lineVer.ToString() + "/" + fname;
+                        string fullpathOnline = TalbevikUri + lineVer.ToString(CultureInfo.InvariantCulture) + "/" + fname;
                         if (!d.ContainsKey(fname) || lineVer > maxVer)
                         {
                             d[fname] = fullpathOnline;
@@ -73,7 +74,7 @@ namespace SharedLibs
             using (HttpClient hc = new HttpClient())
             {
                 hc.Timeout = TimeSpan.FromSeconds(25);
-                versionfile = hc.GetStringAsync(fullpathVersions).Result;
+                versionfile = await hc.GetStringAsync(fullpathVersions).ConfigureAwait(false);
             }
 
             return versionfile;
@@ -81,7 +82,7 @@ namespace SharedLibs
 
         public async Task<bool> DownloadUpdate(IEnumerable<string> onlineFiles, string destPath)
         {
-            bool success = false;
+            bool success = true;
             foreach (string fileOnline in onlineFiles)
             {
                 string fullpathLocal = Path.Combine(destPath, new Uri(fileOnline).Segments[new Uri(fileOnline).Segments.Length - 1].Trim());

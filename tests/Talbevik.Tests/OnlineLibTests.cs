@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using SharedLibs;
 using Xunit;
@@ -19,6 +20,24 @@ namespace Talbevik.Tests
             Assert.Equal(
                 new[] { "http://127.0.0.1:1/updates/1.1/version.txt", "http://127.0.0.1:1/updates/1.2/pack.bin" },
                 files.OrderBy(f => f));
+        }
+
+        [Fact]
+        public void CollapseVersionsReadsAndWritesDottedVersionsUnderACommaLocale()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var files = new OnlineLib("http://127.0.0.1:1/updates").CollapseVersions(1.0, "1.2|pack.bin|newer", out double latest);
+
+                Assert.Equal(1.2, latest);
+                Assert.Equal(new[] { "http://127.0.0.1:1/updates/1.2/pack.bin" }, files);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -53,6 +53,21 @@ namespace Talbevik.Tests
         }
 
         [Fact]
+        public void ADeficitTooSmallForAQuotedLineFillsTheEmptyLineOfAWrongSection()
+        {
+            var script = string.Join("\r\n", ":RED1", "\"\"", "\"Old question\"", "", "SET V20 = 1",
+                "\"Slot\"", "\"Slot\"", "\"Slot\"", "\"Slot\"", "\"Slot\"",
+                "\"WRONG! The answer was:\"", "\"    \"", "\"\"", "GOTO NEXT1", "");
+            // The answers take two bytes less than their slots, whichever slot is blanked.
+            var unit = new TriviaUnit("New question", "Ansr", "Wrg1", "Wrg2", "W3", "");
+
+            var ml = TalbevikSystem.InjectIntoTalbevikML(Encoding.ASCII.GetBytes(script.PadRight(GlobalConfig.ML_SIZE, '\0')), new[] { unit });
+
+            Assert.Equal(GlobalConfig.ML_SIZE, ml.Length);
+            Assert.Equal("\"  \"", Lines(ml)[12]);
+        }
+
+        [Fact]
         public void TheFileOverloadWritesTheOutputOnlyWhenTheLengthHolds()
         {
             var input = Path.GetTempFileName();

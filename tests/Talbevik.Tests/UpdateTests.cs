@@ -77,8 +77,7 @@ namespace Talbevik.Tests
             }
         }
 
-        [Fact]
-        public void TheIncrementalUpdaterLeavesTheNewFilesABakAndTheNewVersion()
+        static string UpdaterFolder()
         {
             var folder = NewFolder();
             foreach (var file in new[] { "updater.exe", "updater.exe.config", "SharedLibs.dll" })
@@ -86,20 +85,53 @@ namespace Talbevik.Tests
                 File.Copy(Path.Combine(Here, file), Path.Combine(folder, file));
             }
             File.WriteAllText(Path.Combine(folder, "version.txt"), "1.0");
+            return folder;
+        }
+
+        /// <summary>
+        /// Runs the updater in folder with -incremental against url, under a locale whose decimal
+        /// separator is a comma, and answers what it printed.
+        /// </summary>
+        static string RunUpdater(string folder, string url)
+        {
+            var config = Path.Combine(folder, "updater.exe.config");
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "<value>.*</value>", "<value>" + url + "</value>"));
+            var updater = Process.Start(new ProcessStartInfo(Path.Combine(folder, "updater.exe"), "-incremental")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                EnvironmentVariables = { ["LANG"] = "de_DE.UTF-8" }
+            });
+            var printed = updater.StandardOutput.ReadToEnd();
+            Assert.True(updater.WaitForExit(60000));
+            return printed;
+        }
+
+        [Fact]
+        public void TheIncrementalUpdaterLeavesTheNewFilesABakAndTheNewVersion()
+        {
+            var folder = UpdaterFolder();
             File.WriteAllText(Path.Combine(folder, "triviapack.bin"), "the old pack");
 
             using (var server = new FileServer())
             {
-                var config = Path.Combine(folder, "updater.exe.config");
-                File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "<value>.*</value>", "<value>" + server.Url + "</value>"));
-                var updater = Process.Start(new ProcessStartInfo(Path.Combine(folder, "updater.exe"), "-incremental") { UseShellExecute = false });
-                Assert.True(updater.WaitForExit(60000));
+                RunUpdater(folder, server.Url);
             }
 
             Assert.Equal("1.2", File.ReadAllText(Path.Combine(folder, "version.txt")));
             Assert.Equal(File.ReadAllBytes(Path.Combine(Updates, "1.2", "triviapack.bin")), File.ReadAllBytes(Path.Combine(folder, "triviapack.bin")));
             Assert.Equal("the old pack", File.ReadAllText(Path.Combine(folder, "triviapack.bin.bak")));
             Assert.Equal(File.ReadAllBytes(Path.Combine(Updates, "1.1", "piratepack.bin")), File.ReadAllBytes(Path.Combine(folder, "piratepack.bin")));
+        }
+
+        [Fact]
+        public void AnUpdaterThatCannotReachTheServerSaysSoAndKeepsItsVersion()
+        {
+            var folder = UpdaterFolder();
+
+            // Nothing listens on this port.
+            Assert.Contains("Update failed", RunUpdater(folder, "http://127.0.0.1:9/"));
+            Assert.Equal("1.0", File.ReadAllText(Path.Combine(folder, "version.txt")));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -44,16 +45,19 @@ namespace Talbevik.Tests
         }
 
         /// <summary>
-        /// Runs the launcher as Program.Main does, until its main window shows; closed is set once
-        /// Main returns.
+        /// Runs the launcher as Program.Main does, in the given culture if any, until its main
+        /// window shows; closed is set once Main returns.
         /// </summary>
-        static WndMain StartLauncher(out ManualResetEventSlim closed)
+        static WndMain StartLauncher(out ManualResetEventSlim closed, CultureInfo culture = null)
         {
             var main = typeof(WndMain).Assembly.GetType("Talbevik_Editor.Program")
                 .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             var done = closed = new ManualResetEventSlim();
             UiThread.Add(() => {
+                var before = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = culture ?? before;
                 main.Invoke(null, null);
+                CultureInfo.CurrentCulture = before;
                 done.Set();
             });
 
@@ -165,6 +169,50 @@ namespace Talbevik.Tests
                 Assert.True(closed.Wait(30000));
             } finally {
                 File.Delete(second);
+            }
+        }
+
+        [Fact]
+        public void UnderACommaLocaleTheVersionFileReadsAsTheSavedVersion()
+        {
+            // Read as 10, version.txt's 1.0 would differ from the saved version 1, and the
+            // launcher would stop at an "updated" message before its window shows.
+            var form = StartLauncher(out var closed, new CultureInfo("de-DE"));
+
+            form.Invoke((Action)form.Close);
+            Assert.True(closed.Wait(30000));
+        }
+
+        [Fact]
+        public void APackThatCannotMakeAScriptIsReportedAtLaunchAndNothingStarts()
+        {
+            var empty = Path.Combine(GlobalConfig.RunPath, "emptypack.bin");
+            new TriviaSet().Save(empty);
+            try {
+                File.WriteAllBytes(GlobalConfig.MLOutFile, GlobalConfig.MLBytes);
+                var form = StartLauncher(out var closed);
+
+                var packs = OnUi(form, () => Field<ToolStripMenuItem>(form, "MenuItemTriviaPacks")
+                    .DropDownItems.Cast<ToolStripMenuItem>().ToArray());
+                // The other pack is clicked first, so the empty one is a new pick whichever starts
+                // checked, and the script queued at start is dropped.
+                form.Invoke((Action)(() => {
+                    packs.Single(p => (string)p.Tag != empty).PerformClick();
+                    packs.Single(p => (string)p.Tag == empty).PerformClick();
+                    Field<Button>(form, "BtnLaunch").PerformClick();
+                }));
+                Form message = null;
+                WaitFor(() => (message = OnUi(form, () => Application.OpenForms.Cast<Form>().FirstOrDefault(
+                    f => f.Text == "Talbevik's Revenge II" && !(f is WndMain) && !(f is WndSplashScreen)))) != null);
+                form.Invoke((Action)message.Close);
+
+                WaitFor(() => OnUi(form, () => Field<Button>(form, "BtnLaunch").Enabled));
+                Assert.False(OnUi(form, () => Field<WndSplashScreen>(form, "SplashScreen").Visible));
+                Assert.Equal(0, FindDosBox(out _));
+                form.Invoke((Action)form.Close);
+                Assert.True(closed.Wait(30000));
+            } finally {
+                File.Delete(empty);
             }
         }
     }
