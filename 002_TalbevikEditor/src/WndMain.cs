@@ -434,7 +434,7 @@ namespace Talbevik_Editor
         /// <summary>
         /// Returns early while the worker runs, because the worker is started again below. With a
         /// config queued, one is written to disk and the next is generated during play. With none
-        /// queued, the splash is shown and completion calls Launch again.
+        /// queued, the splash is shown and completion calls Launch again, or shows the run's error.
         /// </summary>
         private void Launch()
         {
