@@ -131,7 +131,7 @@ namespace Talbevik_Editor
 			// The output is only written when the patched bytes keep the script's exact length;
 			// otherwise an untouched copy of the input is put in place, leaving an existing output
 			// alone.
-			if (injected != null && injected.Length == 306502)
+			if (injected != null && injected.Length == GlobalConfig.ML_SIZE)
 			{
 				File.WriteAllBytes(outfile, injected);
 			}
@@ -534,7 +534,7 @@ namespace Talbevik_Editor
 				finalBytes.AddRange(byte_line);
 			}
 
-			if (finalBytes.Count == 306502)
+			if (finalBytes.Count == GlobalConfig.ML_SIZE)
 				return finalBytes.ToArray();
 
 			return null;

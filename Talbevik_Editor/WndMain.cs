@@ -283,7 +283,7 @@ namespace Talbevik_Editor
             // the splash screen. Otherwise its bytes are queued as the first config, so no
             // generation is needed.
             if (!File.Exists(GlobalConfig.MLOutFile) ||
-                new FileInfo(GlobalConfig.MLOutFile).Length != 306502) {
+                new FileInfo(GlobalConfig.MLOutFile).Length != GlobalConfig.ML_SIZE) {
 
                 State = LauncherState.ShowingSplash;
 
