@@ -68,8 +68,6 @@ namespace SharedLibs
         {
             string fullpathVersions = TalbevikUri + "versions.txt";
 
-            List<string> files = new List<string>();
-
             string versionfile = null;
             using (HttpClient hc = new HttpClient())
             {

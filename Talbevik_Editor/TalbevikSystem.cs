@@ -345,8 +345,6 @@ namespace Talbevik_Editor
 						}
 						else if (number_of_answers_checked < 6)
 						{
-							correct = null;
-
 							if (number_of_answers_checked == correct_answer_index)
 							{
 								correct = correct_answer;
@@ -400,13 +398,11 @@ namespace Talbevik_Editor
 							else
 							{
 								middle = new String(Enumerable.Repeat(' ', middle.Length).ToArray());
-								correct = null;
 								if (answers_displacement > 0)
 								{
-									correct = middle;
 									// Surplus bytes are removed by dropping that many spaces from
 									// the blanked line.
-									correct = new String(correct.Skip(answers_displacement).ToArray());
+									correct = new String(middle.Skip(answers_displacement).ToArray());
 									answers_displacement += TalbevikSystem.Calculate(middle, correct);
 								}
 								else if (answers_displacement < 0)
@@ -467,11 +463,9 @@ namespace Talbevik_Editor
 										{
 
 											var abs_d = Math.Abs(answers_displacement);
-											var addQuoteRemoval = Math.Min(line_count - 4, abs_d - 4);
+											var pad = Math.Min(line_count - 4, abs_d - 4);
 
-											addQuoteRemoval = abs_d - (addQuoteRemoval + 4) > 0 && abs_d - (addQuoteRemoval + 4) < 4 ? addQuoteRemoval - (4 - (abs_d - (addQuoteRemoval + 4))) : addQuoteRemoval;
-
-											var pad = addQuoteRemoval;
+											pad = abs_d - (pad + 4) > 0 && abs_d - (pad + 4) < 4 ? pad - (4 - (abs_d - (pad + 4))) : pad;
 
 											correct = new String(Enumerable.Repeat(' ', pad).ToArray());
 											correct = "\"" + correct + "\"\r\n";

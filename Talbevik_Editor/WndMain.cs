@@ -180,32 +180,28 @@ namespace Talbevik_Editor
 
         private void HideSplashScreen()
         {
-            bool visible = SplashScreen.Visible;
-            if (visible) {
+            if (SplashScreen.Visible) {
                 SplashScreen.Hide();
             }
         }
 
         private void ShowSplashScreen()
         {
-            bool visible = SplashScreen.Visible;
-            if (!visible) {
+            if (!SplashScreen.Visible) {
                 SplashScreen.Show();
             }
         }
 
         private void HideMain()
         {
-            bool visible = this.Visible;
-            if (visible) {
+            if (this.Visible) {
                 this.Hide();
             }
         }
 
         private void ShowMain()
         {
-            bool visible = this.Visible;
-            if (!visible) {
+            if (!this.Visible) {
                 this.Show();
             }
         }
