@@ -93,7 +93,7 @@ namespace Talbevik_Editor
 			return result;
 		}
 
-		public static int Calculate(string oldstr, string newstr)
+		public static int LengthDifference(string oldstr, string newstr)
 		{
 			return newstr.Length - oldstr.Length;
 		}
@@ -152,7 +152,7 @@ namespace Talbevik_Editor
 		/// </summary>
 		public static byte[] InjectIntoTalbevikML(byte[] bytes, IEnumerable<TriviaUnit> units)
 		{
-			var line_count = 44;
+			var line_width = 44;
 			var lines = TalbevikSystem.SplitBinaryIntoByteLines(bytes);
 			var events = EventSystem.CreateDefaultEventSet();
 
@@ -169,11 +169,11 @@ namespace Talbevik_Editor
 			// by the end of each question block.
 			var answers_displacement = 0;
 			var correct_answer_index = 0;
-			var corr_ans = 0;
+			var blanked_answer_index = 0;
 			var number_of_answers_checked = 0;
-			var leftover_index = 0;
+			var section_index = 0;
 
-			var correct = String.Empty;
+			var new_text = String.Empty;
 			var left = String.Empty;
 			var right = String.Empty;
 			var middle = String.Empty;
@@ -182,7 +182,7 @@ namespace Talbevik_Editor
 			string correct_answer = null;
 			String[] incorrect_answers = null;
 			Stack<bool> toggles = null;
-			bool not_pressed_enter = false, not_empty_quotes = false;
+			bool section_done = false, in_right_section = false;
 			string leftover = "";
 			char marker_char = ' ';
 
@@ -281,7 +281,7 @@ namespace Talbevik_Editor
 							// the displacement.
 							while (!String.IsNullOrWhiteSpace(question))
 							{
-								var new_line = TalbevikSystem.StripMaxWords(ref question, line_count);
+								var new_line = TalbevikSystem.StripMaxWords(ref question, line_width);
 
 								new_line = "\"" + new_line + "\"\r\n";
 
@@ -298,19 +298,19 @@ namespace Talbevik_Editor
 						{
 							TalbevikSystem.BreakQuotedLine(cur_line, out left, out middle, out right);
 
-							correct = TalbevikSystem.StripMaxWords(ref question, line_count);
+							new_text = TalbevikSystem.StripMaxWords(ref question, line_width);
 
-							if (string.IsNullOrWhiteSpace(correct))
+							if (string.IsNullOrWhiteSpace(new_text))
 							{
 								// Once the new question is used up, remaining original lines are
 								// blanked to the length that balances earlier growth, limited to 0
-								// to line_count.
-								correct = new String(Enumerable.Repeat(' ', (middle.Length - answers_displacement).Cap(0, line_count)).ToArray());
+								// to line_width.
+								new_text = new String(Enumerable.Repeat(' ', (middle.Length - answers_displacement).Cap(0, line_width)).ToArray());
 							}
 
-							answers_displacement += TalbevikSystem.Calculate(middle, correct);
-							correct = left + correct + right;
-							byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(correct);
+							answers_displacement += TalbevikSystem.LengthDifference(middle, new_text);
+							new_text = left + new_text + right;
+							byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(new_text);
 
 
 						}
@@ -327,7 +327,7 @@ namespace Talbevik_Editor
 
 						// Picks one wrong slot from 1 to 5 at random to blank, so the four
 						// remaining slots fit one correct and three wrong answers.
-						corr_ans = Enumerable.Range(1, 5).Except(new[] { correct_answer_index })
+						blanked_answer_index = Enumerable.Range(1, 5).Except(new[] { correct_answer_index })
 							.OrderBy(o => Randomizer.Next()).First();
 
 					}
@@ -338,36 +338,36 @@ namespace Talbevik_Editor
 
 						TalbevikSystem.BreakQuotedLine(cur_line, out left, out middle, out right);
 
-						if (number_of_answers_checked == corr_ans)
+						if (number_of_answers_checked == blanked_answer_index)
 						{
-							correct = left + new String(Enumerable.Repeat(' ', middle.Length).ToArray()) + right;
-							byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(correct);
+							new_text = left + new String(Enumerable.Repeat(' ', middle.Length).ToArray()) + right;
+							byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(new_text);
 						}
 						else if (number_of_answers_checked < 6)
 						{
 							if (number_of_answers_checked == correct_answer_index)
 							{
-								correct = correct_answer;
+								new_text = correct_answer;
 							}
 							else
 							{
 								// Wrong answers are used in order, one per non-correct slot.
-								correct = incorrect_answers[0];
+								new_text = incorrect_answers[0];
 								incorrect_answers = incorrect_answers.Skip(1).ToArray();
 							}
 
-							answers_displacement += TalbevikSystem.Calculate(middle, correct);
+							answers_displacement += TalbevikSystem.LengthDifference(middle, new_text);
 
-							correct = left + correct + right;
+							new_text = left + new_text + right;
 
-							byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(correct);
+							byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(new_text);
 						}
 
 						// After five answer lines the rest of the block is the RIGHT/WRONG
 						// description sections.
 						if (number_of_answers_checked == 5)
 						{
-							leftover_index = 0;
+							section_index = 0;
 							state = TalbevikSystem.State.SearchForDescription;
 						}
 					}
@@ -376,9 +376,9 @@ namespace Talbevik_Editor
 						&& Regex.IsMatch(cur_line, @"^""+RIGHT|^""+WRONG")
 					)
 					{
-						leftover_index += 1;
-						not_empty_quotes = Regex.IsMatch(cur_line, @"^""+RIGHT");
-						not_pressed_enter = false;
+						section_index += 1;
+						in_right_section = Regex.IsMatch(cur_line, @"^""+RIGHT");
+						section_done = false;
 						state = TalbevikSystem.State.SkipLine;
 						state_after_skip = TalbevikSystem.State.CorrectDeficit;
 						leftover = "* " + correct_answer;
@@ -387,13 +387,13 @@ namespace Talbevik_Editor
 					{
 						// this is a multiline section, we might not need to do anything
 
-						if (TalbevikSystem.BreakQuotedLine(cur_line, out left, out middle, out right) && !not_pressed_enter)
+						if (TalbevikSystem.BreakQuotedLine(cur_line, out left, out middle, out right) && !section_done)
 						{
 							// In a RIGHT section an empty quoted line ends the editing for that
 							// section; the other lines are blanked.
-							if (TalbevikSystem.IsEmptyQuotes(cur_line) & not_empty_quotes)
+							if (TalbevikSystem.IsEmptyQuotes(cur_line) & in_right_section)
 							{
-								not_pressed_enter = true;
+								section_done = true;
 							}
 							else
 							{
@@ -402,8 +402,8 @@ namespace Talbevik_Editor
 								{
 									// Surplus bytes are removed by dropping that many spaces from
 									// the blanked line.
-									correct = new String(middle.Skip(answers_displacement).ToArray());
-									answers_displacement += TalbevikSystem.Calculate(middle, correct);
+									new_text = new String(middle.Skip(answers_displacement).ToArray());
+									answers_displacement += TalbevikSystem.LengthDifference(middle, new_text);
 								}
 								else if (answers_displacement < 0)
 								{
@@ -424,7 +424,7 @@ namespace Talbevik_Editor
 											middle = new String(middle.Skip(remainder_to_roll_to_four).ToArray());
 										}
 
-										var pad = line_count - middle.Length;
+										var pad = line_width - middle.Length;
 
 
 										if (pad > 0)
@@ -438,14 +438,14 @@ namespace Talbevik_Editor
 											// no added quoted line could fill. Example: abs_d 10,
 											// pad 8 leaves 2, so pad drops to 6 and leaves 4.
 											pad = final_pad > 0 && final_pad < 4 ? pad - (4 - final_pad) : pad;
-											correct = new String(Enumerable.Repeat(' ', pad).ToArray());
+											new_text = new String(Enumerable.Repeat(' ', pad).ToArray());
 
-											answers_displacement += correct.Length;
-											correct = middle + correct;
+											answers_displacement += new_text.Length;
+											new_text = middle + new_text;
 										}
 										else
 										{
-											correct = middle;
+											new_text = middle;
 										}
 
 
@@ -455,7 +455,7 @@ namespace Talbevik_Editor
 									{
 										byte[] extra_line = null;
 										// On an empty quoted line the deficit is filled by
-										// inserting quoted space lines of 4 to line_count bytes
+										// inserting quoted space lines of 4 to line_width bytes
 										// each, split so no 1 to 3 byte remainder is left. A
 										// deficit of 1 to 3, too small for a quoted line, goes
 										// into this line as spaces.
@@ -463,23 +463,23 @@ namespace Talbevik_Editor
 										{
 
 											var abs_d = Math.Abs(answers_displacement);
-											var pad = Math.Min(line_count - 4, abs_d - 4);
+											var pad = Math.Min(line_width - 4, abs_d - 4);
 
 											pad = abs_d - (pad + 4) > 0 && abs_d - (pad + 4) < 4 ? pad - (4 - (abs_d - (pad + 4))) : pad;
 
-											correct = new String(Enumerable.Repeat(' ', pad).ToArray());
-											correct = "\"" + correct + "\"\r\n";
+											new_text = new String(Enumerable.Repeat(' ', pad).ToArray());
+											new_text = "\"" + new_text + "\"\r\n";
 
 
-											extra_line = System.Text.Encoding.ASCII.GetBytes(correct);
+											extra_line = System.Text.Encoding.ASCII.GetBytes(new_text);
 
 											finalBytes.AddRange(extra_line);
 
 											answers_displacement += extra_line.Length;
 										}
 
-										correct = middle + new String(' ', -answers_displacement);
-										answers_displacement += TalbevikSystem.Calculate(middle, correct);
+										new_text = middle + new String(' ', -answers_displacement);
+										answers_displacement += TalbevikSystem.LengthDifference(middle, new_text);
 									}
 
 
@@ -487,33 +487,33 @@ namespace Talbevik_Editor
 								}
 								else
 								{
-									correct = middle;
+									new_text = middle;
 								}
 
-								if (!not_empty_quotes && !String.IsNullOrWhiteSpace(leftover) && correct.Length > 6)
+								if (!in_right_section && !String.IsNullOrWhiteSpace(leftover) && new_text.Length > 6)
 								{
 							
 									// Marker characters in the blanked line are overwritten with
 									// the "* correct answer" text, at most the span from first to
 									// last marker, without changing the line's length.
-									if (correct.IndexOf(marker_char) >= 0)
+									if (new_text.IndexOf(marker_char) >= 0)
 									{
-										var start = correct.IndexOf(marker_char);
-										var length = correct.LastIndexOf(marker_char) - start + 1;
+										var start = new_text.IndexOf(marker_char);
+										var length = new_text.LastIndexOf(marker_char) - start + 1;
 
 										var replace = new String(leftover.Take(length).ToArray());
 
-										correct = correct.Substring(0, start) + replace + correct.Substring(start + replace.Length);
+										new_text = new_text.Substring(0, start) + replace + new_text.Substring(start + replace.Length);
 										leftover = new String(leftover.Skip(length).ToArray());
 									}
 								}
 										
-								correct = left + correct + right;
+								new_text = left + new_text + right;
 
-								byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(correct);
+								byte_line = System.Text.ASCIIEncoding.ASCII.GetBytes(new_text);
 							}
 						}						
-						else if (leftover_index == 5)
+						else if (section_index == 5)
 						{
 							state = TalbevikSystem.State.None;
 							question_index += 1;
